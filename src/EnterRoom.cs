@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class EnterRoom : collectable {
+    RoomEnemySpawner SpawnedRoom;
+    GameObject RoomUI;
+
+    protected override void Start() {
+        base.Start();
+        SpawnedRoom = transform.parent.parent.GetComponent<RoomEnemySpawner>();
+        RoomUI = SpawnedRoom.GetComponent<Room>().RoomInUI;
+    }
+
+    /// <summary>
+    /// Entering the room highlights it on the map every time, while enemies spawn only on first
+    /// collection.
+    /// </summary>
+    protected override void OnCollide(Collider2D coll) {
+        if (coll.tag == "Player") {
+            RoomUI.GetComponent<UIRoom>().SelectRoom();
+
+            if (!collected) {
+                OnCollect();
+            }
+        }
+    }
+
+    protected override void OnCollect() {
+        base.OnCollect();
+        // Enemies spawn only in uncleared, empty rooms with an enemy prefab; special rooms have
+        // none, so their doors never close.
+        if (SpawnedRoom.GetComponent<RoomDoorSwitcher>().Cleared == false && SpawnedRoom.EnemyCount == 0 && SpawnedRoom.SpawnObject != null) {
+            SpawnedRoom.SpawnEnemy();
+            SpawnedRoom.GetComponent<RoomDoorSwitcher>().CloseDoor();
+        }
+        RoomUI.GetComponent<UIRoom>().SelectRoom();
+    }
+}

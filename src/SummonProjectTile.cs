@@ -1,0 +1,31 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Marker that spawns EnemyPrefab when Summon is called, then removes itself after TimeToDestroy.
+/// </summary>
+public class SummonProjectTile : MonoBehaviour
+{
+    public GameObject EnemyPrefab;
+    [SerializeField] private float TimeToDestroy;
+    [HideInInspector] public RoomEnemySpawner spawnRoom;
+
+    void Start()
+    {
+        StartCoroutine(WaitToDie());
+    }
+
+    public void Summon()
+    {
+        GameObject enemy = Instantiate(EnemyPrefab, transform.position, Quaternion.identity);
+        // A summoned enemy chases at once and belongs to the caster's room, which may be null.
+        enemy.GetComponent<Enemy>().chasing = true;
+        enemy.GetComponent<Enemy>().SpawnedRoom = spawnRoom;
+    }
+
+    IEnumerator WaitToDie()
+    {
+        yield return new WaitForSeconds (TimeToDestroy);
+        Destroy(gameObject);
+    }
+}
