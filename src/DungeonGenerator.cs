@@ -190,8 +190,6 @@ public class DungeonGenerator : MonoBehaviour {
             SpawnSpecialRoom(lockedRooms, Presets[DungeonLevel].DungeonLevels[Floor].ShopRooms, 2);
         }
 
-        SpawnRoomObjects();
-
         yield return new WaitForSeconds(0.1f);
         CreateUI.EnemyLoad();
         if (Presets[DungeonLevel].DungeonLevels[Floor].BossPrefab != null) {
@@ -201,7 +199,8 @@ public class DungeonGenerator : MonoBehaviour {
             lockedRooms[rand].GetComponent<RoomEnemySpawner>().BossPrefab = Presets[DungeonLevel].DungeonLevels[Floor].BossPrefab;
             lockedRooms[rand].GetComponent<RoomEnemySpawner>().SpawnBossRoom();
         }
-        
+        SpawnRoomObjects();
+
         FinishGeneration();
     }
     /// <summary>

@@ -24,7 +24,7 @@ public class RoomEnemySpawner : MonoBehaviour {
     public void SetRoomSettings(GameObject NewSpawnObject) {
         SpawnObject = NewSpawnObject;
 
-        // A boss room is never a wave room, so the boss must be set before this runs.
+        // The boss is set before this runs, so a boss room is never a wave room.
         if (Random.Range(0, 100) < WavesRoomSpawnChance && !bossRoom) {
             WavesRoom = true;
             FindObjectOfType<UIDungeonGenerator>().CreateWavesRoom(RoomLogic.UIid);
@@ -93,6 +93,8 @@ public class RoomEnemySpawner : MonoBehaviour {
         if (BossPrefab != null) {
             FindObjectOfType<UIDungeonGenerator>().CreateBossRoom(RoomLogic.UIid);
             bossRoom = true;
+            // Marked used so that a chest placed later keeps the boss icon on the map.
+            RoomLogic.UsedRoom = true;
         }
     }
     public void SpawningBoss() {

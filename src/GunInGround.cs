@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GunInGround : MonoBehaviour
+{
+    public int AmmoInWeapon;
+    public int StarRarity;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LevelSystem : MonoBehaviour
+{
+    public int Exp;
+
+    public void AddExp()
+    {
+        Exp += FindObjectOfType<GameoverStatistic>().ExpEarned;
+    }
+}

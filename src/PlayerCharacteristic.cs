@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerCharacteristic : MonoBehaviour
+{
+    public bool IsBlock;
+}
