@@ -3,6 +3,12 @@ using UnityEngine;
 public class Volume2D : MonoBehaviour
 {
     [SerializeField] private float MaxDistance = 10;
+    private Transform Player;
+
+    void Start()
+    {
+        Player = GameObject.FindGameObjectWithTag("Player").transform;
+    }
 
     void Update()
     {
@@ -14,7 +20,7 @@ public class Volume2D : MonoBehaviour
     /// </summary>
     public void CheckDistanceNow()
     {
-        float distance = Vector2.Distance(transform.position, GameObject.FindGameObjectWithTag("Player").transform.position);
+        float distance = Vector2.Distance(transform.position, Player.position);
         GetComponent<AudioSource>().volume = 1 - Mathf.Clamp01(distance / MaxDistance);
     }
 }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -133,7 +132,16 @@ namespace UnityEngine
 
         internal static void Advance(Coroutine c)
         {
-            if (!c.routine.MoveNext()) { c.done = true; return; }
+            try
+            {
+                if (!c.routine.MoveNext()) { c.done = true; return; }
+            }
+            catch (Exception e)
+            {
+                LogException(e, c.owner.GetType().Name + " coroutine");
+                c.done = true;
+                return;
+            }
             c.resumeAt = now + (c.routine.Current is WaitForSeconds wait ? wait.seconds : FrameTime / 2);
         }
 
@@ -178,9 +186,12 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                LogException(e.InnerException, target.GetType().Name + "." + message);
             }
         }
+
+        // As in Unity, a script's exception is logged and the frame goes on.
+        static void LogException(Exception e, string where) => Console.Error.WriteLine($"{e.GetType().Name} in {where}: {e.Message}\n{e.StackTrace}");
 
         // Found by name on the most derived class that declares it, public or not.
         static MethodInfo Message(Type type, string name)
