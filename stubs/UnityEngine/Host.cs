@@ -169,9 +169,10 @@ namespace UnityEngine
         }
         internal static IEnumerable<T> Live<T>() => Find<T>();
 
-        /// <summary>Sends a message to every MonoBehaviour of go that declares it.</summary>
+        /// <summary>Sends a message to every MonoBehaviour of go that declares it, unless go is inactive.</summary>
         internal static void Send(GameObject go, string message, object argument)
         {
+            if (!go.activeInHierarchy) return;
             foreach (var component in go.components.ToList())
                 if (component is MonoBehaviour mb && !mb.destroyed) Call(mb, message, argument);
         }
