@@ -184,7 +184,7 @@ public static class GameScene
         {
             foreach (var (field, value) in new (string, object)[] { ("DamagePoints", 1f), ("PushForce", 1f), ("SwingSpawn", spawner.transform),
                 ("SwingPrefab", EnemyShot("Swing", 1, 0.2f, false, false)) }) Host.Set(enemy, field, value);
-            Clip(go, "Attack", (0.2f, "SpawnProjectTile"), (0.4f, "ExitAttack"));
+            if (!(enemy is BasicArcher)) Clip(go, "Attack", (0.2f, "SpawnProjectTile"), (0.4f, "ExitAttack")); // the archer's Attack clip only shoots
         }
         foreach (var (field, value) in fields) Host.Set(enemy, field, value is string s && s == "spawner" ? spawner.transform : value);
         return go;

@@ -11,11 +11,11 @@ public class AbilitySettings : MonoBehaviour
 
     public virtual void OffAbility()
     {
-        Debug.Log("AbilityOn");
+        Debug.Log("AbilityOff");
     }
     public virtual void OnAbility()
     {
-        Debug.Log("AbilityOff");
+        Debug.Log("AbilityOn");
     }
 }
 public class lightOffAbility : AbilitySettings

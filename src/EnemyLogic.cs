@@ -26,8 +26,6 @@ public class EnemyLogic : MonoBehaviour
     }
     static private bool CastRightRay(Transform EnemyPosition)
     {
-        int Layer = 1 << LayerMask.NameToLayer("Enemy");
-        Debug.Log(Physics2D.Raycast(EnemyPosition.position, Vector2.right, Mathf.Infinity, Layer).collider.gameObject.name);
         if (Physics2D.Raycast(EnemyPosition.position, Vector2.right, Mathf.Infinity, LayerMask.GetMask("Enemy")))
         {
             return true;
