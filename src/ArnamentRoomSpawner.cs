@@ -55,8 +55,10 @@ public class ArnamentRoomSpawner : MonoBehaviour {
         GameObject i = Instantiate(prefab, transform.GetChild(3).GetChild(1).GetChild(rand).transform.position, Quaternion.identity);
         i.transform.SetParent(transform.GetChild(3).GetChild(1).transform);
         i.transform.localScale = transform.GetChild(3).GetChild(1).GetChild(rand).transform.localScale;
-        // The placeholder is replaced by the box, which takes its position and scale.
+        // The placeholder is replaced by the box, which takes its position and scale. Destroy waits
+        // for the end of the frame, so the placeholder leaves the slots now and is not picked again.
         Destroy(transform.GetChild(3).GetChild(1).GetChild(rand).gameObject);
+        transform.GetChild(3).GetChild(1).GetChild(rand).SetParent(null);
 
         return true;
     }

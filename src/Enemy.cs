@@ -54,8 +54,8 @@ public class Enemy : Mover
     public RoomEnemySpawner SpawnedRoom;
 
     /// <summary>
-    /// The big stats are applied before base.Start so the boosted hitpoint exists before Mover
-    /// initialises.
+    /// The big stats are applied before base.Start, so Fighter.Start takes the boosted maxHitpoint
+    /// as the starting hitpoint and Mover keeps the big scale.
     /// </summary>
     protected override void Start()
     {
@@ -72,7 +72,8 @@ public class Enemy : Mover
         BigEnemyParticle.SetActive(true);
         // With SpriteSize 1.5, a scale of (1, 1) becomes (1.5, 1.5).
         transform.localScale = new Vector2(transform.localScale.x * BigEnemyCharacteristic.SpriteSize, transform.localScale.y * BigEnemyCharacteristic.SpriteSize);
-        hitpoint *= BigEnemyCharacteristic.HitpointBoost;
+        // Fighter.Start sets hitpoint to maxHitpoint, so the boost goes on maxHitpoint.
+        maxHitpoint *= BigEnemyCharacteristic.HitpointBoost;
     }
     private void OnCollisionEnter2D(Collision2D collision)
     {
