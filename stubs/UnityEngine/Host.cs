@@ -162,10 +162,9 @@ namespace UnityEngine
 
         internal static IEnumerable<T> Find<T>()
         {
-            foreach (var go in objects.ToList())
-                if (go.Live)
-                    foreach (var component in go.components)
-                        if (component is T found && !component.destroyed) yield return found;
+            for (int i = 0; i < objects.Count; i++)
+                foreach (var component in objects[i].components)
+                    if (component is T found && !component.destroyed && objects[i].Live) yield return found;
         }
         internal static IEnumerable<T> Live<T>() => Find<T>();
 
