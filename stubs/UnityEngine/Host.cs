@@ -118,7 +118,7 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
 
-            foreach (var animator in Live<Animator>().ToList())
+            foreach (var animator in Find<Animator>().ToList())
                 if (animator.enabled) animator.Advance();
 
             foreach (var obj in destroyQueue.ToList()) DestroyNow(obj);
@@ -166,7 +166,6 @@ namespace UnityEngine
                 foreach (var component in objects[i].components)
                     if (component is T found && !component.destroyed && objects[i].Live) yield return found;
         }
-        internal static IEnumerable<T> Live<T>() => Find<T>();
 
         /// <summary>Sends a message to every MonoBehaviour of go that declares it, unless go is inactive.</summary>
         internal static void Send(GameObject go, string message, object argument)

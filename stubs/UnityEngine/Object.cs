@@ -51,7 +51,6 @@ namespace UnityEngine
             foreach (var type in components) AddComponent(type);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         // Active, in the scene (not a prefab asset) and not destroyed.
