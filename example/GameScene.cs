@@ -164,14 +164,14 @@ public static class GameScene
         var go = Obj(name, null, 0, 0, typeof(Animator), typeof(AudioSource), typeof(Rigidbody2D));
         go.tag = "Enemy";
         go.layer = enemyLayer;
-        Collider(go, 1.2f, true, true);
+        Collider(go, 1.8f, true, true); // its reach, past the hitbox
         var hitbox = Obj("Hitbox", go.transform);
         Add<EnemyHitbox>(hitbox, ("damage", 1), ("pushForce", 1f));
         Collider(hitbox, 1.6f, true);
         var big = Obj("BigParticle", go.transform);
         big.SetActive(false);
         var particles = Obj("Particles", go.transform);
-        var spawner = Obj("ShotSpawn", go.transform, 0.5f, 0);
+        var spawner = Obj("ShotSpawn", go.transform, -0.5f, 0); // on its front: the sprites face left
         var particle = Prefab(Obj("HitParticle"));
         if (typeof(BasicEnemy).IsAssignableFrom(typeof(T))) Add<Volume2D>(go, ("MaxDistance", 12f));
         if (typeof(T) == typeof(SkeletonMageBoss)) go.AddComponent<SpriteRenderer>();
@@ -196,6 +196,7 @@ public static class GameScene
         var archer = Enemy<BasicArcher>("Archer", 4, ("ArrowDamage", 1f), ("ArrowPushForce", 1f), ("ArrowSpeed", 8f), ("ArrowSpawner", "spawner"),
             ("MinCooldown", 1f), ("MaxCooldown", 2f), ("ArrowPrefab", EnemyShot("Arrow", 0.3f, 3, true, false)));
         Clip(archer, "Attack", (0.3f, "Shoot"));
+        Host.OnAnimation(archer.GetComponent<Animator>(), "Attack", 0.32f, "DisableAnim", "Attack");
         Archer = Prefab(archer);
         var spear = Enemy<BasicSpear>("Spearman", 6, ("SpearDamage", 2f), ("SpearPushForce", 1f), ("SpearSpeed", 8f), ("SpearSpawner", "spawner"),
             ("MinCooldown", 2f), ("MaxCooldown", 3f), ("SpearPrefab", EnemyShot("Spear", 0.3f, 3, true, false)));
@@ -215,6 +216,7 @@ public static class GameScene
         var shooter = Enemy<ShootSlime>("ShootSlime", 4, jumps.Concat(new (string, object)[] { ("MaxDistance", 5f), ("BulletPrefab", EnemyShot("SlimeBall", 0.3f, 3, true, false)),
             ("BulletSpawner", "spawner"), ("MinCooldown", 1f), ("MaxCooldown", 2f), ("BulletSpeed", 6f), ("DamagePoints", 1f), ("PushForce", 1f) }).ToArray());
         Clip(shooter, "Attack", (0.2f, "Shoot"));
+        Host.OnAnimation(shooter.GetComponent<Animator>(), "Attack", 0.22f, "DisableAnim", "Attack");
         ShootSlimePrefab = Prefab(shooter);
 
         var skeleton = Enemy<SkeletonMageBoss>("SkeletonMage", 40, ("WaterSpellDamage", 2f), ("WaterSpellPushForce", 2f), ("WaterSpellPrefab", EnemyShot("Wave", 4, 0.5f, false, true)),
@@ -247,7 +249,7 @@ public static class GameScene
         var player = Obj("Player", null, 0, 0, typeof(PlayerCharacteristic), typeof(PlayerEnhancements));
         player.tag = "Player";
         Collider(player, 1, false, true);
-        Player = Add<PlayerController>(player, ("TextObject", damageNumber), ("maxHitpoint", 20f));
+        Player = Add<PlayerController>(player, ("TextObject", damageNumber), ("maxHitpoint", 20f), ("Speed", 5f));
         var hands = Obj("Hands", player.transform, 0, 0, typeof(MouseArrow));
 
         var pistol = Gun<Weapon>("Pistol", hands.transform, AmmoType.Pistol, 8, false, 0.25f);
@@ -290,7 +292,8 @@ public static class GameScene
         var gun = Add<T>(go, ("ammoInMagazine", magazine), ("ammo", magazine), ("ammoType", type), ("DamagePoints", 2f), ("PushForce", 1f), ("Accuracy", 4f),
             ("Automatic", automatic), ("Cooldown", cooldown), ("BulletSpeed", 20f), ("BulletPrefab", BulletPrefab),
             ("BulletSpawner", Obj("BulletSpawner", go.transform, 0.6f, 0).transform), ("ReloadAU", reload), ("ShootAU", shoot));
-        Clip(go, "Shoot", (0.1f, "UnShoot"));
+        Clip(go, "Shoot", (0.08f, "UnShoot"));
+        Host.OnAnimation(go.GetComponent<Animator>(), "Shoot", 0.1f, "CloseAnim", "Shoot");
         return gun;
     }
     #endregion
@@ -307,8 +310,9 @@ public static class GameScene
     {
         const float half = 7;
         var room = Obj(name);
-        Add<Room>(room, ("left", doors.Contains(SpawnDirection.Left)), ("right", doors.Contains(SpawnDirection.Right)), ("down", doors.Contains(SpawnDirection.Down)),
-            ("up", doors.Contains(SpawnDirection.Up)), ("Chest", chest), ("SpecialRoom", kind >= Kind.Start));
+        var open = kind == Kind.DeadEnd ? new SpawnDirection[0] : doors; // a dead end has its door but no open side
+        Add<Room>(room, ("left", open.Contains(SpawnDirection.Left)), ("right", open.Contains(SpawnDirection.Right)), ("down", open.Contains(SpawnDirection.Down)),
+            ("up", open.Contains(SpawnDirection.Up)), ("Chest", chest), ("SpecialRoom", kind >= Kind.Start));
         room.AddComponent<RoomDoorSwitcher>();
         room.AddComponent<RoomEnemySpawner>();
         Collider(room, half * 2, true);
@@ -393,8 +397,8 @@ public static class GameScene
         var all = new[] { SpawnDirection.Left, SpawnDirection.Right, SpawnDirection.Down, SpawnDirection.Up };
         OpenCross = Room("CrossRoom", Kind.Open, all);
         OpenHall = Room("HallRoom", Kind.Open, SpawnDirection.Left, SpawnDirection.Right);
-        // A dead end has no door side; a special room in its place keeps the door back to its parent.
-        var deadEnds = Four(d => Room("DeadEnd" + d, Kind.DeadEnd));
+        // A dead end, and a special room in its place, has its door back to its parent.
+        var deadEnds = Four(d => Room("DeadEnd" + d, Kind.DeadEnd, Back(d)));
         var starts = Four(d => Room("StartRoom" + d, Kind.Start, Back(d)));
         var portals = Four(d => Room("PortalRoom" + d, Kind.Portal, Back(d)));
         var shops = Four(d => Room("ShopRoom" + d, Kind.Shop, Back(d)));
@@ -466,6 +470,7 @@ public static class GameScene
         gameOverPanel.SetActive(false);
         var menuPanel = Obj("MenuPanel", canvas);
         menuPanel.SetActive(false);
+        Obj("CloseButton", gameOverPanel.transform, 0, 0, typeof(Button)).GetComponent<Button>().onClick.AddListener(gameOverUI.DisableMenu);
 
         var stair = Prefab(Obj("Stair"));
         PolygonStart = Obj("PolygonStart", null, 100, -5).transform;
@@ -485,7 +490,10 @@ public static class GameScene
             ("LocationUI", UnityEngine.Object.FindObjectOfType<LocationUI>()), ("PlayerDiactivator", Add<PlayerActiveSwicher>(Obj("PlayerSwicher"), ("Player", Player.gameObject))),
             ("levelSystem", Obj("LevelSystem", null, 0, 0, typeof(LevelSystem)).GetComponent<LevelSystem>()), ("menu", menu));
 
+        Obj("PracticeButton", menuPanel.transform, 0, 0, typeof(Button)).GetComponent<Button>().onClick.AddListener(menu.ExitToPolygon);
+        Obj("NewGameButton", menuPanel.transform, 0, 0, typeof(Button)).GetComponent<Button>().onClick.AddListener(Generator.ClearData);
         PlayButton = Obj("PlayButton", canvas, 0, 0, typeof(Button)).GetComponent<Button>();
+        PlayButton.onClick.AddListener(menu.ExitToDungeon);
         PlayButton.onClick.AddListener(Generator.ClearDataOnPlay);
         PlayButton.onClick.AddListener(statistic.ClearStatistic);
         PlayButton.onClick.AddListener(Generator.StartGenerate);
@@ -494,8 +502,11 @@ public static class GameScene
         VolumeSlider.value = 0.8f;
         var sound = Add<SoundSettings>(Obj("SoundSettings"), ("VolumeSlider", VolumeSlider));
         VolumeSlider.onValueChanged.AddListener(value => sound.ChangeVolume());
-        Add<PlayerTeleport>(Obj("LobbyTeleport", null, 100, 10), ("TeleportPoint", Lobby));
-        Obj("Portrait", canvas, 0, 0, typeof(Animator), typeof(AnimPlayer));
+        var lobbyTeleport = Obj("LobbyTeleport", null, 100, 10, typeof(EventObject));
+        Collider(lobbyTeleport, 2, true);
+        lobbyTeleport.GetComponent<EventObject>().Event.AddListener(Add<PlayerTeleport>(lobbyTeleport, ("TeleportPoint", Lobby)).Teleporting);
+        var portrait = Obj("Portrait", canvas, 0, 0, typeof(Animator), typeof(AnimPlayer), typeof(Button));
+        portrait.GetComponent<Button>().onClick.AddListener(() => portrait.GetComponent<AnimPlayer>().SetTrigger("Talk"));
     }
     #endregion
 }

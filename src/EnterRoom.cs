@@ -11,8 +11,8 @@ public class EnterRoom : collectable {
     }
 
     /// <summary>
-    /// Entering the room highlights it on the map every time, while enemies spawn only on first
-    /// collection.
+    /// Entering the room highlights it on the map every time, while enemies spawn only until the
+    /// room counts as collected.
     /// </summary>
     protected override void OnCollide(Collider2D coll) {
         if (coll.tag == "Player") {
@@ -25,10 +25,11 @@ public class EnterRoom : collectable {
     }
 
     protected override void OnCollect() {
-        base.OnCollect();
         // Enemies spawn only in uncleared, empty rooms with an enemy prefab; special rooms have
-        // none, so their doors never close.
+        // none, so their doors never close. The room counts as entered only once its enemies
+        // spawn, so a room touched before the generator set it up still fills later.
         if (SpawnedRoom.GetComponent<RoomDoorSwitcher>().Cleared == false && SpawnedRoom.EnemyCount == 0 && SpawnedRoom.SpawnObject != null) {
+            base.OnCollect();
             SpawnedRoom.SpawnEnemy();
             SpawnedRoom.GetComponent<RoomDoorSwitcher>().CloseDoor();
         }

@@ -22,11 +22,22 @@ public class Menu : MonoBehaviour
         PolygonGame = false;
     }
 
+    /// <summary>
+    /// Leaves the menu for a run (the Play button's first call): the player is ready again.
+    /// </summary>
+    public void ExitToDungeon()
+    {
+        MenuPanel.SetActive(false);
+        MenuOpen = false;
+        PolygonGame = false;
+        Player.gameObject.SetActive(true);
+        Player.hitpoint = Player.maxHitpoint;
+    }
+
     public void ExitToPolygon()
     {
-        Player.gameObject.SetActive(true);
+        ExitToDungeon();
         Player.transform.position = PolygonStart.position;
-        Player.hitpoint = Player.maxHitpoint;
-        MenuOpen = false;
+        PolygonGame = true;
     }
 }

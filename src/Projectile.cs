@@ -24,7 +24,8 @@ public class Projectile : Collidable
 
     protected override void OnCollide(Collider2D coll)
     {
-        if (coll.tag == "Enemy")
+        // A spent projectile, waiting for the end of the frame to be destroyed, hurts no one more.
+        if (coll.tag == "Enemy" && Treashold < MaxTreashold)
         {
             // An enemy still in contact on a later frame is skipped, not damaged again.
             for(int i = 0; i < PiercedEnemy.Count; i++)

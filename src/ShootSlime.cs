@@ -51,6 +51,7 @@ public class ShootSlime : Slime
     }
 
     public void Shoot() {
+        if (Deadth) return;
         Vector3 directionVector = GameObject.FindGameObjectWithTag("Player").transform.position - BulletSpawner.position;
         float angle = Mathf.Atan2(directionVector.y, directionVector.x) * Mathf.Rad2Deg;
 

@@ -90,7 +90,8 @@ public class Slime : Enemy
         yield return new WaitForSeconds (JumpTime);
         AU.PlayOneShot(JumpSound);
         Jumping = false;
-        OnFall();
+        if (!Deadth)
+            OnFall();
     }
 
     IEnumerator WaitWalk()

@@ -21,6 +21,9 @@ public class SummonProjectTile : MonoBehaviour
         // A summoned enemy chases at once and belongs to the caster's room, which may be null.
         enemy.GetComponent<Enemy>().chasing = true;
         enemy.GetComponent<Enemy>().SpawnedRoom = spawnRoom;
+        // It joins the room's enemies (child 2/3), as a marker's enemy does.
+        if (spawnRoom != null)
+            enemy.transform.SetParent(spawnRoom.transform.GetChild(2).GetChild(3));
     }
 
     IEnumerator WaitToDie()

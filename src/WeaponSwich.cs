@@ -11,6 +11,15 @@ public class WeaponSwich : MonoBehaviour
         SwichWeapon(SelectedGun);
     }
 
+    void Update()
+    {
+        // One button changes to the next slot, round to the first.
+        if (Input.GetButtonDown("Swich"))
+        {
+            SwichWeapon((SelectedGun + 1) % Weapon.Length);
+        }
+    }
+
     /// <summary>
     /// Activates only the slot's hands child and equips the weapon it holds.
     /// </summary>

@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), pressed = new HashSet<string>();
         internal static Vector3 mouse;
+        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static long frame;
         internal static double now;
         const BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -27,7 +28,7 @@ namespace UnityEngine
         public static void Reset()
         {
             objects.Clear(); pendingStart.Clear(); coroutines.Clear(); destroyQueue.Clear();
-            held.Clear(); down.Clear(); pressed.Clear();
+            held.Clear(); down.Clear(); pressed.Clear(); axes.Clear();
             Physics2D.contacts.Clear();
             mouse = Vector3.zero;
             frame = 0; now = 0; Time.time = 0;
@@ -63,6 +64,8 @@ namespace UnityEngine
             pressed.Add(button);
         }
         public static void Mouse(Vector3 screenPoint) => mouse = screenPoint;
+        /// <summary>Holds an axis that Input.GetAxisRaw reads ("Horizontal", "Vertical") at value, -1 to 1.</summary>
+        public static void Axis(string axisName, float value) => axes[axisName] = value;
 
         /// <summary>
         /// The clip of parameter (null: the default clip, played once when the object starts) sends
@@ -255,7 +258,7 @@ namespace UnityEngine
             var go = new GameObject(source.name) { tag = source.tag, layer = source.layer, active = source.active };
             go.transform.SetParent(parent);
             go.transform.localPosition = source.transform.localPosition;
-            go.transform.rotation = source.transform.rotation;
+            go.transform.localRotation = source.transform.localRotation;
             go.transform.localScale = source.transform.localScale;
             map[source] = go;
             map[source.transform] = go.transform;
@@ -349,5 +352,6 @@ namespace UnityEngine
         public static bool GetButton(string buttonName) => Host.held.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => Host.down.Contains(buttonName);
         public static Vector3 mousePosition => Host.mouse;
+        public static float GetAxisRaw(string axisName) => Host.axes.TryGetValue(axisName, out var value) ? value : 0;
     }
 }

@@ -20,7 +20,12 @@ namespace UnityEngine
         public float speed = 1;
 
         public void SetTrigger(string name) => SetBool(name, true);
-        public void ResetTrigger(string name) => parameters[name] = false;
+        /// <summary>Clears the parameter and ends its clip if it is playing.</summary>
+        public void ResetTrigger(string name)
+        {
+            parameters[name] = false;
+            playing.Remove(name);
+        }
         public void SetBool(string name, bool value)
         {
             parameters[name] = value;

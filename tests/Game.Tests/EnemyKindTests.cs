@@ -70,7 +70,7 @@ public class EnemyKindTests
         var enemy = Spawn<BasicEnemy>(GameScene.BasicEnemyPrefab, -3);
         enemy.transform.GetChild(0).gameObject.SetActive(false); // its hitbox out: only the swing can hurt
         Play.Until(() => Shot("Swing"), 3);
-        Assert.InRange((Player.position - enemy.transform.position).magnitude, 1, 1.1f);
+        Assert.InRange((Player.position - enemy.transform.position).magnitude, 1.3f, 1.4f);
         var swing = Shot("Swing").transform;
         Assert.Equal(enemy.transform.GetChild(3).position, swing.position);
         Assert.Equal(Vector3.right, swing.right);
@@ -193,6 +193,7 @@ public class EnemyKindTests
         Play.Until(() => Shot("SlimeBall"));
         AimedAt(Shot("SlimeBall"), slime.BulletSpawner, 6);
         Play.Until(() => Hp < 20, 2);
+        GameScene.Player.immuneTime = 100; // no more hits to push the player
         Host.Run(3);
         var at = slime.transform.position;
         Assert.InRange((Player.position - at).magnitude, 4.9f, 5);
