@@ -43,14 +43,17 @@ namespace UnityEngine
         {
             foreach (var parameter in playing.Keys.ToList())
             {
+                if (!playing.TryGetValue(parameter, out var at)) continue;
                 var clip = clips[parameter];
-                var (time, next) = playing[parameter];
+                var (time, next) = at;
+                bool Playing() => playing.TryGetValue(parameter, out var state) && state == (time, next);
                 while (next < clip.Count && clip[next].time <= time + 1e-6 && !gameObject.destroyed)
                 {
-                    playing[parameter] = (time, next + 1);
-                    Host.Send(gameObject, clip[next].method, clip[next].argument);
-                    next++;
+                    playing[parameter] = (time, ++next);
+                    Host.Send(gameObject, clip[next - 1].method, clip[next - 1].argument);
+                    if (!Playing()) break; // the event ended or restarted the clip
                 }
+                if (!Playing()) continue;
                 if (next >= clip.Count) playing.Remove(parameter);
                 else playing[parameter] = (time + Host.FrameTime * speed, next);
             }

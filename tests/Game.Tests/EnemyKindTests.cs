@@ -67,15 +67,28 @@ public class EnemyKindTests
         Assert.Null(Shot("Swing"));
         Object.Destroy(idle.gameObject);
 
-        var enemy = Spawn<BasicEnemy>(GameScene.BasicEnemyPrefab, -3);
-        enemy.transform.GetChild(0).gameObject.SetActive(false); // its hitbox out: only the swing can hurt
-        Play.Until(() => Shot("Swing"), 3);
-        Assert.InRange((Player.position - enemy.transform.position).magnitude, 1.3f, 1.4f);
-        var swing = Shot("Swing").transform;
-        Assert.Equal(enemy.transform.GetChild(3).position, swing.position);
-        Assert.Equal(Vector3.right, swing.right);
-        Play.Until(() => Hp < 19, 0.1f);
-        Assert.Equal(18, Hp);
+        foreach (var side in new[] { -3, 3 }) // the player on its right, then on its left
+        {
+            var hp = Hp;
+            var enemy = Spawn<BasicEnemy>(GameScene.BasicEnemyPrefab, side);
+            enemy.transform.GetChild(0).gameObject.SetActive(false); // its hitbox out: only the swing can hurt
+            Play.Until(() => Shot("Swing"), 3);
+            Assert.InRange((Player.position - enemy.transform.position).magnitude, 1.3f, 1.4f);
+            var swing = Shot("Swing").transform;
+            Assert.Equal(enemy.transform.position + new Vector3(-side / 6f, 0), swing.position);
+            Assert.Equal(new Vector3(-side / 3, 0), swing.right);
+            Play.Until(() => Hp < hp, 0.1f);
+            Assert.Equal(hp - 1, Hp);
+            Object.Destroy(enemy.gameObject);
+            Host.Run(0.3f);
+        }
+
+        // A box in its way is swung at before its hitbox reaches it.
+        var box = Object.Instantiate(GameScene.WeaponBox, Player.position + new Vector3(-2, 0), Quaternion.identity).GetComponent<Box>();
+        Spawn<BasicEnemy>(GameScene.BasicEnemyPrefab, -4);
+        Play.Until(() => box.hitpoint < 6, 3);
+        Assert.NotNull(Shot("Swing"));
+        Assert.Equal(3, box.hitpoint);
     }
 
     [Fact]
@@ -156,6 +169,7 @@ public class EnemyKindTests
         Assert.Equal(circle, Summoned().transform.position);
         Assert.True(Summoned().chasing);
         Assert.Same(room, Summoned().SpawnedRoom);
+        Assert.Same(room.transform.GetChild(2).GetChild(3), Summoned().transform.parent);
     }
 
     [Fact]
@@ -183,6 +197,13 @@ public class EnemyKindTests
         Assert.Equal(sand.transform.position, Shot("Splash").transform.position);
         Keep(sand, -1.4f, () => Hp < 20, 0.1f);
         Assert.Equal(19, Hp);
+
+        // Killed in the air, it does not splash on landing.
+        var at = sand.transform.position;
+        Play.Until(() => sand.transform.position != at);
+        Hit(sand, 100);
+        Host.Run(0.6f);
+        Assert.Null(Shot("Splash"));
     }
 
     [Fact]
@@ -199,6 +220,13 @@ public class EnemyKindTests
         Assert.InRange((Player.position - at).magnitude, 4.9f, 5);
         Host.Run(2);
         Assert.Equal(at, slime.transform.position);
+
+        // Killed as it starts a shot, it does not fire.
+        Play.Until(() => slime.GetComponent<Animator>().GetBool("Attack"));
+        var balls = Object.FindObjectsOfType<EnemyProjectile>();
+        Hit(slime, 100);
+        Host.Run(0.5f);
+        Assert.Empty(Object.FindObjectsOfType<EnemyProjectile>().Except(balls));
     }
 
     [Fact]

@@ -106,11 +106,6 @@ public class FloorTests
         Assert.Equal(0, Play.Generator.DungeonLevel);
         Assert.Equal(GameScene.Lobby.position, GameScene.Player.transform.position);
         Assert.Same(GameScene.LobbyMusic, Play.Music);
-
-        Play.Generator.Floor = 2;
-        Play.Generator.ClearData();
-        Assert.Equal((0, 0), (Play.Generator.DungeonLevel, Play.Generator.Floor));
-        Assert.Equal("1-1", Play.Text("MenuLocation"));
     }
 }
 

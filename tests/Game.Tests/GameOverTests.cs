@@ -5,6 +5,7 @@ using Xunit;
 public class GameOverTests
 {
     static GameObject UI(string name) => GameScene.PlayButton.transform.parent.Cast<Transform>().First(t => t.name == name).gameObject;
+    static void Click(string panel, string button) => UI(panel).transform.Cast<Transform>().First(t => t.name == button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     static Transform Stairs => GameScene.Lobby.Cast<Transform>().First(t => t.name == "Stairs");
 
     static System.Collections.Generic.List<Enemy> Dummies(Transform polygon) =>
@@ -18,7 +19,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void ADeathEndsTheRunAndADeathInPracticeStartsItAgain()
+    public void ADeathEndsTheRunAndTheScenesButtonsLeadToANewGamePracticeAndANewRun()
     {
         Play.FirstFloor();
         Play.TakePortal();
@@ -26,7 +27,6 @@ public class GameOverTests
         (statistic.CoinsEarned, statistic.ExpEarned, statistic.EnemyDefeated) = (12, 30, 4);
         var levelSystem = Object.FindObjectOfType<LevelSystem>();
         levelSystem.Exp = 5;
-        var menu = Object.FindObjectOfType<Menu>();
         Hit(100);
 
         Assert.True(UI("GameOverPanel").activeSelf);
@@ -43,10 +43,15 @@ public class GameOverTests
         Assert.Equal("1-2", Play.Text("MenuLocation"));
         Assert.Equal(35, levelSystem.Exp);
 
-        // Another run. Nothing in src or the scene wakes the player for it: the test does.
+        Click("GameOverPanel", "CloseButton");
+        Assert.False(UI("GameOverPanel").activeSelf);
+        Click("MenuPanel", "NewGameButton");
+        Assert.Equal((0, 0, "1-1"), (Play.Generator.DungeonLevel, Play.Generator.Floor, Play.Text("MenuLocation")));
+
+        // Another run: Play readies the player.
         var lastStairs = Stairs.Cast<Transform>().ToList();
-        GameScene.Player.gameObject.SetActive(true);
         GameScene.PlayButton.onClick.Invoke();
+        Assert.Equal((false, false, true, 20f), (UI("MenuPanel").activeSelf, Menu.MenuOpen, GameScene.Player.gameObject.activeSelf, GameScene.Player.hitpoint));
         Play.Until(() => Play.Generator.Floor == 1);
         statistic.CoinsEarned = 3;
         Hit(100);
@@ -56,9 +61,10 @@ public class GameOverTests
         Assert.Equal("3", Play.Text("LastMatchCoins"));
         Assert.Equal("1-1", Play.Text("MenuLocation"));
 
-        // Practice: the scene's practice button sets PolygonGame and brings the player to the ground.
-        GameScene.Player.gameObject.SetActive(true);
-        menu.PolygonGame = true;
+        // Practice, from the menu's button.
+        Click("GameOverPanel", "CloseButton");
+        Click("MenuPanel", "PracticeButton");
+        Assert.Equal(GameScene.PolygonStart.position, GameScene.Player.transform.position);
         var polygon = Object.FindObjectOfType<PolygonReload>().transform;
         var dummies = Dummies(polygon);
         GameScene.Player.transform.position = polygon.position + new Vector3(1, -3);
@@ -72,6 +78,17 @@ public class GameOverTests
         Assert.True(GameScene.Player.gameObject.activeSelf);
         Assert.Equal(GameScene.Player.maxHitpoint, GameScene.Player.hitpoint);
         Assert.False(Menu.MenuOpen);
+        Assert.False(UI("GameOverPanel").activeSelf);
+
+        // Then into the lobby teleport, and a new run in which a gun fires.
+        GameScene.Player.transform.position = Object.FindObjectsOfType<Transform>().First(t => t.name == "LobbyTeleport").position;
+        Host.Step();
+        Assert.Equal(GameScene.Lobby.position, GameScene.Player.transform.position);
+        GameScene.PlayButton.onClick.Invoke();
+        Play.Until(() => Play.Generator.Floor == 1);
+        Host.Press("Fire1");
+        Host.Step();
+        Assert.NotNull(Object.FindObjectOfType<Projectile>());
     }
 
     [Fact]
@@ -91,21 +108,9 @@ public class GameOverTests
         Assert.Equal("", Play.Text("MenuLocation"));
         Host.Run(0.06f);
         Assert.Equal("1-1", Play.Text("MenuLocation"));
-        var player = GameScene.Player.transform;
-        player.position = new Vector3(5, 5);
-        Object.FindObjectsOfType<PlayerTeleport>().Single(t => t.name == "LobbyTeleport").Teleporting();
-        Assert.Equal(GameScene.Lobby.position, player.position);
-
         var portrait = UI("Portrait");
-        portrait.GetComponent<AnimPlayer>().SetTrigger("Talk");
+        portrait.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Assert.True(portrait.GetComponent<Animator>().GetBool("Talk"));
-        portrait.GetComponent<AnimPlayer>().ResetTrigger("Talk");
-        Assert.False(portrait.GetComponent<Animator>().GetBool("Talk"));
-
-        UI("GameOverPanel").SetActive(true);
-        Object.FindObjectOfType<GameOverUI>().DisableMenu();
-        Assert.False(UI("GameOverPanel").activeSelf);
-        Assert.True(UI("GameUI").activeSelf);
 
         Host.Run(0.4f);
         Hit(1);

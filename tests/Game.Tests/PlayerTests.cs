@@ -35,6 +35,12 @@ public class PlayerTests
         return shots;
     }
 
+    /// <summary>Presses the weapon change button, once for each slot to go on.</summary>
+    static void Swich(int times = 1)
+    {
+        for (int i = 0; i < times; i++) { Host.Press("Swich"); Host.Step(); }
+    }
+
     static Vector2 Push(Fighter fighter) =>
         (Vector2)typeof(Fighter).GetField("pushDirection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fighter);
 
@@ -75,7 +81,7 @@ public class PlayerTests
         Assert.Equal(7, Hands.Weapon[0].AmmoAmount);
 
         Hands.Weapon[1].StarRarity = 4;
-        Hands.SwichWeapon(1);
+        Swich();
         Assert.Equal("30/30 60", Panel);
         var rifle = Fire(0.5f);
         Assert.InRange(rifle.Count, 4, 5);
@@ -107,7 +113,7 @@ public class PlayerTests
 
         Buffs.ReloadBuff = 100;
         Buffs.MagazineBuff = 50;
-        Hands.SwichWeapon(0);
+        Swich(3);
         Assert.Equal("8/12 23", Panel);
         Host.Run(0.3f);
         Host.Press("Reload");
@@ -131,7 +137,7 @@ public class PlayerTests
         Assert.Equal("10/12 0", Panel);
 
         Hands.Weapon[1].AmmoAmount = 1;
-        Hands.SwichWeapon(1);
+        Swich();
         Assert.Single(Fire(0.3f));
         Assert.True(Gun<Weapon>(2).Reloading);
         Host.Run(0.2f);
@@ -139,11 +145,49 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheSemiRifleLoadsRoundByRound()
+    public void ThePlayerWalksByTheAxesAndAHitPushesHim()
+    {
+        Play.Start();
+        var player = GameScene.Player.transform;
+        var at = player.position;
+        Host.Axis("Horizontal", 1);
+        Host.Axis("Vertical", -1);
+        Host.Run(1);
+        Host.Axis("Horizontal", 0);
+        Host.Axis("Vertical", 0);
+        Assert.Equal((5, -5), (Math.Round(player.position.x - at.x, 3), Math.Round(player.position.y - at.y, 3)));
+
+        at = player.position;
+        Object.Instantiate(GameScene.BasicEnemyPrefab, at + new Vector3(1, 0), Quaternion.identity);
+        Host.Run(0.4f);
+        Assert.Equal(19, GameScene.Player.hitpoint);
+        Assert.InRange(at.x - player.position.x, 0.1f, 0.14f);
+        Assert.Equal(at.y, player.position.y);
+        Assert.True(Push(GameScene.Player).magnitude < 0.05f);
+    }
+
+    [Fact]
+    public void TheWeaponChangeButtonTakesTheNextSlotAndThenTheFirst()
+    {
+        Play.Start();
+        Host.Run(0.3f);
+        IEnumerable<bool> Held() => Hands.transform.Cast<Transform>().Select(t => t.gameObject.activeSelf);
+        Swich();
+        Assert.Equal((1, "30/30 60"), (Hands.SelectedGun, Panel));
+        Assert.Equal(new[] { false, false, true, false }, Held());
+        Swich();
+        Assert.Equal((2, "5/5 10"), (Hands.SelectedGun, Panel));
+        Swich();
+        Assert.Equal((0, "8/8 24"), (Hands.SelectedGun, Panel));
+        Assert.Equal(new[] { true, false, false, false }, Held());
+    }
+
+    [Fact]
+    public void TheSemiRifleLoadsRoundByRoundAndAShotStopsIt()
     {
         Play.Start();
         Host.Run(0.6f);
-        Hands.SwichWeapon(2);
+        Swich(2);
         Assert.Equal("5/5 10", Panel);
         for (int i = 0; i < 3; i++) Assert.Equal(3, Assert.Single(Fire(0.52f)).damage.damageAmount);
         Host.Press("Reload");
@@ -151,6 +195,15 @@ public class PlayerTests
         for (int i = 0; i < 60; i++) { Host.Step(); if (seen.LastOrDefault() != Panel) seen.Add(Panel); }
         Assert.Equal(new[] { "2/5 10", "3/5 9", "4/5 8", "5/5 7" }, seen);
         Assert.False(Gun<SemiRifleGun>(3).Reloading);
+
+        for (int i = 0; i < 2; i++) Fire(0.52f);
+        Host.Press("Reload");
+        Host.Run(0.34f);
+        Assert.Equal("4/5 6", Panel);
+        Assert.Single(Fire(0.02f));
+        Assert.False(Gun<SemiRifleGun>(3).Reloading);
+        Host.Run(1.5f);
+        Assert.Equal("3/5 6", Panel);
     }
 
     [Fact]
@@ -209,8 +262,11 @@ public class PlayerTests
         var dummies = Object.FindObjectsOfType<BasicEnemy>();
         foreach (var dummy in dummies) dummy.immuneTime = 0;
         Host.Mouse(new Vector3(200, 0));
+        var apart = dummies[1].transform.position;
+        dummies[1].transform.position = dummies[0].transform.position; // together, one bullet hurts one
         Assert.Empty(Fire(0.5f).Where(b => b));
         Assert.Equal(new[] { 3.5f, 6 }, dummies.Select(d => d.hitpoint));
+        dummies[1].transform.position = apart;
 
         Host.Set(GameScene.BulletPrefab.GetComponent<Projectile>(), "MaxTreashold", 2f);
         Host.Run(0.3f);

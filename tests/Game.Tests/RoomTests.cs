@@ -79,6 +79,24 @@ public class RoomTests
     }
 
     [Fact]
+    public void ARoomTouchedWhileTheFloorIsBuiltFillsWhenEnteredAndADeadEndShutsItsDoor()
+    {
+        Play.Start();
+        GameScene.PlayButton.onClick.Invoke();
+        GameScene.Player.transform.position = Play.Generator.GenerationStart.position; // where the first room is built
+        Play.Until(() => Play.Generator.Floor == 1);
+        var first = Play.Rooms().Single(r => r.transform.position == Play.Generator.GenerationStart.position);
+        Assert.Equal(0, Kids(first, 2, 3).childCount);
+
+        Enter(first);
+        Assert.NotEqual(0, Kids(first, 2, 3).childCount);
+        Assert.All(Under<Animator>(first.transform.GetChild(5)), d => Assert.True(d.GetBool("Close")));
+        var deadEnd = Play.Room("DeadEnd");
+        Enter(deadEnd);
+        Assert.True(Under<Animator>(deadEnd.transform.GetChild(5)).Single().GetBool("Close"));
+    }
+
+    [Fact]
     public void TheBossComesWithItsMusicAndBar()
     {
         Play.FirstFloor();
@@ -89,6 +107,7 @@ public class RoomTests
 
         Enter(room);
         Assert.StartsWith("SkeletonMarker", Kids(room, 2, 3).GetChild(0).name);
+        Assert.True(Under<Animator>(room.transform.GetChild(5)).Single().GetBool("Close"));
         Assert.Same(GameScene.BossMusic, Play.Music);
         Play.Until(() => Under<SkeletonMageBoss>(Kids(room, 2, 3)).Any());
         Host.Run(0.6f);
