@@ -11,7 +11,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
         public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
+        internal Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
         public Vector3 position
