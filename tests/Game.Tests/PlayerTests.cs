@@ -325,5 +325,9 @@ public class PlayerTests
         Host.Mouse(at + new Vector3(-2, 0));
         Host.Step();
         Assert.Equal(180, Hands.transform.rotation.eulerAngles.z, 3);
+        Host.Run(0.3f);
+        var bullet = Assert.Single(Fire(0.02f)).transform.position; // from the gun's muzzle, 0.6 along the aim
+        Assert.Equal(at.x - 0.6f, bullet.x, 3);
+        Assert.Equal(at.y, bullet.y, 3);
     }
 }
