@@ -49,12 +49,10 @@ public class DungeonGenerator : MonoBehaviour {
     }
     /// <summary>
     /// Floor counts up after each finished floor, so after the third floor (Floor 3) the next call
-    /// moves to the next preset; running out of presets sends the player back to the lobby without
-    /// generating.
+    /// moves to the next preset and builds its first floor; running out of presets sends the player
+    /// back to the lobby without generating.
     /// </summary>
     public void StartGenerate() {
-        // When the level advances but a preset still exists, nothing is generated on this call, so
-        // a further call is needed to build the new level's first floor.
         if (Floor > 2) {
             Floor = 0;
             DungeonLevel++;
@@ -64,10 +62,9 @@ public class DungeonGenerator : MonoBehaviour {
                 FindObjectOfType<MusicManager>().SetLobbyMusic();
                 return;
             }
-        } else {
-            CreateUI.StartLoad();
-            Generate();
         }
+        CreateUI.StartLoad();
+        Generate();
     }
     #endregion
 
@@ -174,8 +171,9 @@ public class DungeonGenerator : MonoBehaviour {
             }
         }
 
-        // Start, exit and shop need up to three dead ends, so fewer forces a full rebuild.
-        if (lockedRooms.Count < 3) {
+        // Start, exit and shop need up to three dead ends, and a boss one more, so fewer forces a
+        // full rebuild.
+        if (lockedRooms.Count < 3 || Floor == 1 && Presets[DungeonLevel].DungeonLevels[Floor].BossPrefab != null && lockedRooms.Count < 4) {
             ReloadGeneration("Low rooms");
             yield break;
         }

@@ -27,7 +27,7 @@ public class DungeonSpawn : MonoBehaviour {
 
         var End = other.GetComponent<Room>();
         // Overlaps with the parent room or with rooms this room spawned are expected and ignored.
-        if (End == End.parentroom) yield break;
+        if (End == Start.parentroom) yield break;
 
         //- Block 
         if (Start.SpawnedRooms != null) {

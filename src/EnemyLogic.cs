@@ -34,14 +34,14 @@ public class EnemyLogic : MonoBehaviour
     }
     static private float CastUpRay(Transform EnemyPosition)
     {
-        // Only the direction of the ray matters; hit.distance is 0 when no Border is hit.
+        // Only the direction of the ray matters; a ray that hits no Border counts as infinitely far.
         RaycastHit2D hit = Physics2D.Raycast(EnemyPosition.position, new Vector2(0, 2), Mathf.Infinity, LayerMask.GetMask("Border"));
-        return hit.distance;
+        return hit ? hit.distance : Mathf.Infinity;
     }
     static private float CastDownRay(Transform EnemyPosition)
     {
         RaycastHit2D hit = Physics2D.Raycast(EnemyPosition.position, new Vector2(0, -2), Mathf.Infinity, LayerMask.GetMask("Border"));
-        return hit.distance;
+        return hit ? hit.distance : Mathf.Infinity;
     }
 
 }

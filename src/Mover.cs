@@ -27,9 +27,8 @@ public abstract class Mover : Fighter
         // Knockback decays every call, so movement frames also drive recovery.
         pushDirection = Vector2.Lerp (pushDirection, Vector2.zero, pushRecoverySpeed);
 
-        // Normal walking resumes once either axis of the push drops below 0.06. The condition uses
-        // ||, not &&.
-        if (pushDirection.x < 0.06f && pushDirection.x > -0.06f || pushDirection.y < 0.06f && pushDirection.y > -0.06f)
+        // Normal walking resumes once both axes of the push drop below 0.06.
+        if (pushDirection.x < 0.06f && pushDirection.x > -0.06f && pushDirection.y < 0.06f && pushDirection.y > -0.06f)
         {
             transform.position = Vector2.MoveTowards(transform.position, moveDelta, Speed * Time.deltaTime);
         }

@@ -68,7 +68,7 @@ public class RoomEnemySpawner : MonoBehaviour {
             }
 
             // Every later spawn point gets an enemy with EnemySpawnChance percent, 90 by default.
-            if (Random.Range(0, 100f) < EnemySpawnChance) {
+            if (EnemySpawns < transform.GetChild(2).GetChild(1).childCount && Random.Range(0, 100f) < EnemySpawnChance) {
                 SpawningEnemy(EnemySpawns, false);
             }
         }

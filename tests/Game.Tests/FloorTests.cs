@@ -49,7 +49,14 @@ public class FloorTests
     public void ARoomOnADoorWithoutTheMatchingDoorBuildsTheFloorAgain()
     {
         Play.FirstFloor();
-        var marker = Play.Rooms().Where(r => !r.SpecialRoom).SelectMany(r => r.GetComponentsInMarkers()).First();
+        // A marker on its own parent room is expected, even where the parent has no facing door.
+        var child = Play.Rooms().First(r => r.parentroom && !r.parentroom.down && r.up);
+        var onParent = child.GetComponentsInMarkers().Single(m => m.direction == SpawnDirection.Up);
+        onParent.transform.position = child.parentroom.transform.position;
+        Assert.DoesNotContain("CheckFail", Play.Logged(() => Host.Run(0.5f)));
+        Assert.True(child);
+
+        var marker = Play.Rooms().Where(r => !r.SpecialRoom).SelectMany(r => r.GetComponentsInMarkers()).First(m => m != onParent);
         var before = Play.Rooms();
         var intruder = Object.Instantiate(Play.Generator.Presets[0].DungeonLevels[0].LockedRooms[0], marker.transform.position, Quaternion.identity);
         intruder.transform.SetParent(Play.Generator.GenerationStart);
@@ -79,6 +86,18 @@ public class FloorTests
         Play.Until(() => Play.Generator.Floor == 1);
         Assert.Equal(new[] { "CrossRoom", "DeadEnd", "DeadEnd", "PortalRoom", "StartRoom" },
             Play.Rooms().Select(r => r.name.Replace("(Clone)", "").TrimEnd("LeftRightUpDown".ToCharArray())).OrderBy(n => n));
+
+        // On the second floor start, exit and shop take three dead ends, so a boss needs a fourth.
+        var tee = GameScene.OpenCross.GetComponent<Room>();
+        tee.up = false;
+        Object.Destroy(tee.GetComponentsInMarkers().Single(m => m.direction == SpawnDirection.Up).gameObject);
+        Play.Generator.Presets[0].DungeonLevels[1].BossPrefab = GameScene.EnemyMarker;
+        GameScene.Player.transform.position = Play.Room("PortalRoom").transform.GetChild(3).position;
+        Assert.Contains("Low rooms", Play.Logged(() => Host.Run(1.5f)));
+        Play.Generator.MaxOpenRooms = 2;
+        Play.Until(() => Play.Generator.Floor == 2);
+        Assert.Single(Play.Rooms(), r => r.GetComponent<RoomEnemySpawner>().BossPrefab);
+        Assert.Single(Play.Rooms(), r => r.name.StartsWith("ShopRoom"));
     }
 
     [Fact]
@@ -95,7 +114,11 @@ public class FloorTests
         Assert.Equal("Boss", Play.Icon(boss).name);
         Assert.False(boss.GetComponent<RoomEnemySpawner>().WavesRoom);
 
-        Play.TakePortal();
+        // The third floor's portal builds the next level's first floor at once.
+        GameScene.Player.transform.position = Play.Room("PortalRoom").transform.GetChild(3).position;
+        Play.Until(() => Play.Generator.DungeonLevel == 1);
+        Assert.Contains(Object.FindObjectsOfType<TMPro.TextMeshProUGUI>(), t => t.name == "LoadText"); // the loading overlay is up
+        Play.Until(() => Play.Generator.Floor == 1);
         Assert.Equal((1, 1), (Play.Generator.DungeonLevel, Play.Generator.Floor));
         Assert.Equal("2-1", Play.Text("GameLocation"));
         Assert.Equal("Calm2", Play.Music.name);

@@ -97,6 +97,20 @@ public class RoomTests
     }
 
     [Fact]
+    public void ARoomWithTwoSpawnPointsFillsBothAndShutsItsDoors()
+    {
+        Play.FirstFloor();
+        var room = Play.Rooms().First(r => !r.SpecialRoom);
+        foreach (var point in Kids(room, 2, 1).Cast<Transform>().Skip(2).ToList()) Object.Destroy(point.gameObject);
+        room.GetComponent<RoomEnemySpawner>().EnemySpawnChance = 100;
+        Host.Step();
+
+        Enter(room);
+        Assert.Equal(2, Under<EnemySpawn>(Kids(room, 2, 3)).Count);
+        Assert.All(Under<Animator>(room.transform.GetChild(5)), d => Assert.True(d.GetBool("Close")));
+    }
+
+    [Fact]
     public void TheBossComesWithItsMusicAndBar()
     {
         Play.FirstFloor();
