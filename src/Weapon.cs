@@ -74,10 +74,9 @@ public class Weapon : MonoBehaviour
         }
         ammo = weaponSwicher.Weapon[weaponSwicher.SelectedGun].AmmoAmount;
         StarRarity = weaponSwicher.Weapon[weaponSwicher.SelectedGun].StarRarity;
-        float enancement = ammoInMagazine;
         // Adds MagazineBuff percent, rounded down. Example: 30 rounds with a 15% buff gives 30 + 4
         // = 34.
-        BuffAmmoInMagazine = (int)enancement + (int)(enancement  / 100.0f * Enhancement.MagazineBuff);
+        BuffAmmoInMagazine = ammoInMagazine + (int)(ammoInMagazine / 100.0f * Enhancement.MagazineBuff);
         UI.ActivePanel(AllAmmo.Ammos[((int)ammoType)], BuffAmmoInMagazine, ammo);
         ReloadAU.pitch = 1;
         ReloadAU.PlayOneShot(TakeSound);
@@ -192,10 +191,10 @@ public class Weapon : MonoBehaviour
         // or minus the scaled spread.
         float AccurencyMath = Random.Range(-Accuracy/StarAccurencyBonus[StarRarity], Accuracy / StarAccurencyBonus[StarRarity]);
        
-        Quaternion questRot = Quaternion.Euler(transform.parent.rotation.eulerAngles.x,
+        Quaternion bulletRotation = Quaternion.Euler(transform.parent.rotation.eulerAngles.x,
                 transform.parent.rotation.eulerAngles.y,
                 transform.parent.rotation.eulerAngles.z + AccurencyMath);
-        GameObject bullet = Instantiate(BulletPrefab, BulletSpawner.position, questRot);
+        GameObject bullet = Instantiate(BulletPrefab, BulletSpawner.position, bulletRotation);
         // The bullet moves along its rotated right axis, so the spread changes its direction.
         bullet.GetComponent<Rigidbody2D>().velocity = bullet.transform.right * BulletSpeed;
         
