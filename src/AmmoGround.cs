@@ -24,13 +24,13 @@ public class AmmoGround : Collidable
             Ammos.Ammos[(int)Ammotype].AmmoAmount = Ammos.Ammos[(int)Ammotype].AmmoAmount + Ammo;
             FindObjectOfType<AmmoUI>().ShowAllAmmoInfo(Ammos.Ammos[(int)Ammotype]);
             AU.PlayOneShot(TakeSound);
-            GameObject g = Instantiate(TextObject, transform.position, Quaternion.identity);
+            GameObject text = Instantiate(TextObject, transform.position, Quaternion.identity);
             // Parenting to the world-space canvas lets the UI Image and text render; the prefab
             // needs the icon as child 0 and text as child 1.
-            g.transform.parent = GameObject.FindGameObjectWithTag("WorldCanvas").transform;
-            g.transform.GetChild(0).GetComponent<Image>().sprite = Ammos.Ammos[(int)Ammotype].AmmoSprite;
-            g.transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().text = "+" + Ammo;
-            g.transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().color = TextObjectColor;
+            text.transform.parent = GameObject.FindGameObjectWithTag("WorldCanvas").transform;
+            text.transform.GetChild(0).GetComponent<Image>().sprite = Ammos.Ammos[(int)Ammotype].AmmoSprite;
+            text.transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().text = "+" + Ammo;
+            text.transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().color = TextObjectColor;
             // Removing the pickup keeps it from being collected twice.
             Destroy(gameObject);
         }

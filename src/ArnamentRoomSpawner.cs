@@ -46,15 +46,15 @@ public class ArnamentRoomSpawner : MonoBehaviour {
     bool InstatiateBox(GameObject prefab) {
         // The int upper bound is exclusive, so the last placeholder is never chosen.
         int rand = Random.Range(0, transform.GetChild(3).GetChild(1).childCount - 1);
-        var con = transform.GetChild(3).GetChild(1).GetChild(rand).GetComponent<ArmamentBox>();
+        var placedBox = transform.GetChild(3).GetChild(1).GetChild(rand).GetComponent<ArmamentBox>();
         // A slot that already holds a box makes the attempt fail instead of stacking.
-        if (con) {
+        if (placedBox) {
             return false;
         }
 
-        GameObject i = Instantiate(prefab, transform.GetChild(3).GetChild(1).GetChild(rand).transform.position, Quaternion.identity);
-        i.transform.SetParent(transform.GetChild(3).GetChild(1).transform);
-        i.transform.localScale = transform.GetChild(3).GetChild(1).GetChild(rand).transform.localScale;
+        GameObject box = Instantiate(prefab, transform.GetChild(3).GetChild(1).GetChild(rand).transform.position, Quaternion.identity);
+        box.transform.SetParent(transform.GetChild(3).GetChild(1).transform);
+        box.transform.localScale = transform.GetChild(3).GetChild(1).GetChild(rand).transform.localScale;
         // The placeholder is replaced by the box, which takes its position and scale. Destroy waits
         // for the end of the frame, so the placeholder leaves the slots now and is not picked again.
         Destroy(transform.GetChild(3).GetChild(1).GetChild(rand).gameObject);

@@ -102,31 +102,31 @@ public class BasicEnemy : Enemy
 
             SwingSpawn.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
             Vector2 scale = new Vector2(0,0);
-            Vector2 one = SwingPrefab.transform.localScale;
+            Vector2 prefabScale = SwingPrefab.transform.localScale;
             // Swings pointing left, between 90 and 270 degrees, get a mirrored Y so the sprite is
             // not drawn upside down. An angle of exactly 90 or 270 leaves the scale at zero.
             if (SwingSpawn.rotation.eulerAngles.z > 270)
             {
-                scale = new Vector2(one.x, one.y);
+                scale = new Vector2(prefabScale.x, prefabScale.y);
             }
             else if (SwingSpawn.rotation.eulerAngles.z < 90)
             {
-                scale = new Vector2(one.x, one.y);
+                scale = new Vector2(prefabScale.x, prefabScale.y);
             }
             else if (SwingSpawn.rotation.eulerAngles.z < 270 && SwingSpawn.rotation.eulerAngles.z > 90)
             {
-                scale = new Vector2(one.x, -one.y);
+                scale = new Vector2(prefabScale.x, -prefabScale.y);
             }
 
-            GameObject GraphPrefab = Instantiate(SwingPrefab, SwingSpawn.position, SwingSpawn.rotation);
-            GraphPrefab.transform.localScale = scale;
+            GameObject SwingObject = Instantiate(SwingPrefab, SwingSpawn.position, SwingSpawn.rotation);
+            SwingObject.transform.localScale = scale;
             Damage dmg = new Damage()
             {
                 damageAmount = DamagePoints,
                 origin = this.transform.position,
                 pushForce = PushForce,
             };
-            GraphPrefab.GetComponent<EnemyProjectile>().damage = dmg;
+            SwingObject.GetComponent<EnemyProjectile>().damage = dmg;
             // The volume is refreshed before the sound plays, so it matches the current distance.
             GetComponent<Volume2D>().CheckDistanceNow();
             AU.PlayOneShot(SwingSound);

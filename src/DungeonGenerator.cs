@@ -76,9 +76,9 @@ public class DungeonGenerator : MonoBehaviour {
         ClearDungeon();
         currooms = 1;
         // The start room keeps its prefab index so the minimap can draw the matching shape.
-        var RestartedRoomPrefabID = Random.Range(0, Presets[DungeonLevel].DungeonLevels[Floor].OpenRooms.Length); //- Get Random start room ID
-        var Start = Instantiate(Presets[DungeonLevel].DungeonLevels[Floor].OpenRooms[RestartedRoomPrefabID], GenerationStart.position, Quaternion.identity); //- Create start room and save it
-        Start.GetComponent<Room>().RoomInUI = UImap.GenerateStartRoom(RestartedRoomPrefabID);
+        var StartRoomPrefabID = Random.Range(0, Presets[DungeonLevel].DungeonLevels[Floor].OpenRooms.Length); //- Get Random start room ID
+        var Start = Instantiate(Presets[DungeonLevel].DungeonLevels[Floor].OpenRooms[StartRoomPrefabID], GenerationStart.position, Quaternion.identity); //- Create start room and save it
+        Start.GetComponent<Room>().RoomInUI = UImap.GenerateStartRoom(StartRoomPrefabID);
         Start.GetComponent<Room>().UIid = UIid;
         UIid++;
         // Reset before the start room's coroutine runs, since GenerateRoom adds to this list after

@@ -30,8 +30,8 @@ public class Room : MonoBehaviour {
     public void SpawnChest() {
         // ChestSpawnChance is a percentage; 50 gives a chest in about half the rooms.
         if (Random.Range(0, 100f) < ChestSpawnChance) {
-            var i = Instantiate(Chest, transform.GetChild(2).GetChild(2).position, Quaternion.identity);
-            i.transform.parent = gameObject.transform;
+            var chest = Instantiate(Chest, transform.GetChild(2).GetChild(2).position, Quaternion.identity);
+            chest.transform.parent = gameObject.transform;
             //- Mark as chest room on the map
             if (!UsedRoom) {
                 FindObjectOfType<UIDungeonGenerator>().CreateChestRoom(UIid);

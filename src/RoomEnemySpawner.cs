@@ -45,7 +45,7 @@ public class RoomEnemySpawner : MonoBehaviour {
         bool spawningBig = false;
 
         // One roll per wave decides whether a big enemy is included.
-        var i = Random.Range(0, 100);
+        var bigEnemyRoll = Random.Range(0, 100);
 
         //- Spawn enemies
         for (int EnemySpawns = 0; EnemySpawns < transform.GetChild(2).GetChild(1).childCount; EnemySpawns++) {
@@ -53,7 +53,7 @@ public class RoomEnemySpawner : MonoBehaviour {
             // loop advances the index past both.
             if (allreadyBig == false) {
                 for (int secondenemy = 0; secondenemy < 2; secondenemy++) {
-                    if (i < BigEnemySpawnChance && spawningBig == false) {
+                    if (bigEnemyRoll < BigEnemySpawnChance && spawningBig == false) {
                         spawningBig = true;
                         SpawningEnemy(EnemySpawns, true);
                     } else {
